@@ -7,10 +7,11 @@ public class AudioSettingsPage : MonoBehaviour
     [SerializeField] private SettingsPage parentSettingsPage;
     [SerializeField] public Slider[] audioSliders = new Slider[4];
     /// <summary>
-    /// Static, so it is not assigned from the inspector and must be set in code before any volume
-    /// setter runs.
+    /// Static, so it is not assigned from the inspector: Awake sets it from audioMixer before any
+    /// volume setter runs.
     /// </summary>
     [SerializeField] public static AudioMixer mixer;
+    [SerializeField] private AudioMixer audioMixer;
 
     [SerializeField] private Slider MasterVolume;
     [SerializeField] private Slider MusicVolume;
@@ -19,6 +20,7 @@ public class AudioSettingsPage : MonoBehaviour
 
     private void Awake()
     {
+        mixer = audioMixer;
 
         MasterVolume.onValueChanged.AddListener(AudioGlobal.SetMasterVolume);
         MusicVolume.onValueChanged.AddListener(AudioGlobal.SetMusicVolume);

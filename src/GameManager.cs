@@ -24,7 +24,7 @@ public class GameManager : NetworkBehaviour
     [SerializeField] Sprite jeffSprite;
 
 
-    List<CardIntent> cardsToBePlayed;
+    List<CardIntent> cardsToBePlayed = new List<CardIntent>();
     List<Intent> enemyIntents;
     int loadedPlayers;
     int round;

@@ -238,6 +238,7 @@ public class GamePlayer : NetworkBehaviour
             selectedCard = Hand[indexOfClosestVisual];
        
             print(selectedCard);
+            PlayCard(selectedCard);
         }
     }
 

@@ -1,0 +1,106 @@
+// Stand-in for Unity's UI controls and events (UnityEngine.UI, UnityEngine.Events) and for the
+// namespaces that src/ names without using (UnityEngine.UIElements). Not Unity's code: controls hold
+// their state and raise their events; nothing is drawn.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    /// <summary>
+    /// Each listener runs guarded: an exception is logged and the others still run.
+    /// </summary>
+    public class UnityEvent
+    {
+        readonly List<UnityAction> listeners = new List<UnityAction>();
+
+        public void AddListener(UnityAction call) => listeners.Add(call);
+
+        public void RemoveListener(UnityAction call) => listeners.Remove(call);
+
+        public void Invoke() => Array.ForEach(listeners.ToArray(), call => Engine.Guard(() => call()));
+    }
+
+    public class UnityEvent<T0>
+    {
+        readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
+
+        public void AddListener(UnityAction<T0> call) => listeners.Add(call);
+
+        public void RemoveListener(UnityAction<T0> call) => listeners.Remove(call);
+
+        public void Invoke(T0 arg0) => Array.ForEach(listeners.ToArray(), call => Engine.Guard(() => call(arg0)));
+    }
+}
+
+namespace UnityEngine.UI
+{
+    using UnityEngine.Events;
+
+    public class Selectable : MonoBehaviour
+    {
+        public bool interactable { get; set; } = true;
+    }
+
+    public class Button : Selectable
+    {
+        public UnityEvent onClick { get; } = new UnityEvent();
+    }
+
+    public class Slider : Selectable
+    {
+        float current;
+
+        public float minValue { get; set; }
+
+        public float maxValue { get; set; } = 1;
+
+        public float value
+        {
+            get => current;
+            set
+            {
+                float clamped = Math.Clamp(value, minValue, maxValue);
+                if (clamped != current)
+                {
+                    current = clamped;
+                    onValueChanged.Invoke(clamped);
+                }
+            }
+        }
+
+        public UnityEvent<float> onValueChanged { get; } = new UnityEvent<float>();
+    }
+
+    public class Toggle : Selectable
+    {
+        bool current;
+
+        public bool isOn
+        {
+            get => current;
+            set
+            {
+                if (value != current)
+                {
+                    current = value;
+                    onValueChanged.Invoke(value);
+                }
+            }
+        }
+
+        public UnityEvent<bool> onValueChanged { get; } = new UnityEvent<bool>();
+    }
+
+    public class Image : MonoBehaviour
+    {
+        public Color color { get; set; } = Color.white;
+    }
+}
+
+namespace UnityEngine.UIElements
+{
+}
