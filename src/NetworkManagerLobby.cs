@@ -152,14 +152,15 @@ public class NetworkManagerLobby : NetworkManager
         {
             // Each lobby player is swapped for a game player carrying its name and character
             // before the scene load.
-            for(int i = 0; i < RoomPlayers.Count; i++)
+            // A snapshot: destroying a lobby player removes it from RoomPlayers.
+            foreach (var roomPlayer in RoomPlayers.ToList())
             {
                 
 
-                var conn = RoomPlayers[i].connectionToClient;
+                var conn = roomPlayer.connectionToClient;
                 var gameplayerInstance = Instantiate(gamePlayerPrefab);
-                gameplayerInstance.SetDisplayName(RoomPlayers[i].DisplayName);
-                gameplayerInstance.SelectedCharacter = RoomPlayers[i].SelectedCharacter;
+                gameplayerInstance.SetDisplayName(roomPlayer.DisplayName);
+                gameplayerInstance.SelectedCharacter = roomPlayer.SelectedCharacter;
 
                 // Destroyed first so the connection's old lobby object does not linger once
                 // replaced.
