@@ -22,14 +22,7 @@ namespace TMPro
         public string text
         {
             get => current;
-            set
-            {
-                if (value != current)
-                {
-                    current = value;
-                    onValueChanged.Invoke(value);
-                }
-            }
+            set => Change(ref current, value, onValueChanged);
         }
 
         public UnityEvent<string> onValueChanged { get; } = new UnityEvent<string>();
@@ -57,15 +50,7 @@ namespace TMPro
         public int value
         {
             get => current;
-            set
-            {
-                int clamped = Math.Max(0, Math.Min(value, options.Count - 1));
-                if (clamped != current)
-                {
-                    current = clamped;
-                    onValueChanged.Invoke(clamped);
-                }
-            }
+            set => Change(ref current, Math.Max(0, Math.Min(value, options.Count - 1)), onValueChanged);
         }
 
         public UnityEvent<int> onValueChanged { get; } = new UnityEvent<int>();

@@ -43,6 +43,18 @@ namespace UnityEngine.UI
     public class Selectable : MonoBehaviour
     {
         public bool interactable { get; set; } = true;
+
+        /// <summary>
+        /// Sets a control's value, raising its event when the value changes.
+        /// </summary>
+        internal static void Change<T>(ref T current, T value, UnityEvent<T> onValueChanged)
+        {
+            if (!Equals(current, value))
+            {
+                current = value;
+                onValueChanged.Invoke(value);
+            }
+        }
     }
 
     public class Button : Selectable
@@ -61,15 +73,7 @@ namespace UnityEngine.UI
         public float value
         {
             get => current;
-            set
-            {
-                float clamped = Math.Clamp(value, minValue, maxValue);
-                if (clamped != current)
-                {
-                    current = clamped;
-                    onValueChanged.Invoke(clamped);
-                }
-            }
+            set => Change(ref current, Math.Clamp(value, minValue, maxValue), onValueChanged);
         }
 
         public UnityEvent<float> onValueChanged { get; } = new UnityEvent<float>();
@@ -82,14 +86,7 @@ namespace UnityEngine.UI
         public bool isOn
         {
             get => current;
-            set
-            {
-                if (value != current)
-                {
-                    current = value;
-                    onValueChanged.Invoke(value);
-                }
-            }
+            set => Change(ref current, value, onValueChanged);
         }
 
         public UnityEvent<bool> onValueChanged { get; } = new UnityEvent<bool>();
