@@ -48,7 +48,7 @@ public static class Program
     /// click NAME, type NAME TEXT, choose NAME INDEX, slide NAME VALUE, toggle NAME, hover NAME,
     /// point X Y, show, inspect NAME.
     /// </summary>
-    public static void Act(string line)
+    static void Act(string line)
     {
         string[] words = line.Trim().Split(' ', 3);
         string rest = words.Length > 2 ? words[2] : "";
