@@ -80,8 +80,14 @@ namespace UnityEngine
                 part.destroyed = true;
             }
             Refresh(go);
-            go.transform.SetParent(null);
-            roots.Remove(go);
+            if (go.transform.parent is null)
+            {
+                roots.Remove(go);
+            }
+            else
+            {
+                go.transform.parent.children.Remove(go.transform);
+            }
         }
 
         /// <summary>
