@@ -18,6 +18,6 @@ public class Card
     public void Initialize(string id)
     {
         CardStats = CardStats.CreateCardStat(id);   
-        Debug.Log("Created card with id " + CardStats.id);
+        Debug.Log("Created card with id " + CardStats?.id);
     }
 }

@@ -130,6 +130,14 @@ public class GameManager : NetworkBehaviour
         CanStart(true);
     }
 
+    // The events are static, so a destroyed manager must stop listening.
+    void OnDestroy()
+    {
+        GamePlayer.CardPlayAttempt -= PlayCard;
+        GamePlayer.CardRetractionRequest -= RetractCard;
+        GamePlayer.loaded -= CanStart;
+    }
+
     /// <summary>
     /// Setup runs each time the loaded count equals the player count, so it can run more than once.
     /// </summary>

@@ -81,7 +81,7 @@ public class LobbyPlayer : NetworkBehaviour
         }
 
         // Handle start button disabling for non-leaders
-        if (Room.RoomPlayers[0].connectionToClient != connectionToClient)
+        if (!isLeader)
         {
             startGameButton.gameObject.SetActive(false);
         }
@@ -103,13 +103,13 @@ public class LobbyPlayer : NetworkBehaviour
     }
 
     /// <summary>
-    /// Waits until every listed player is client-side before the refresh RPC, so the first refresh
+    /// Waits until every listed player is client-side before the refresh, so the first refresh
     /// covers all slots.
     /// </summary>
     private IEnumerator DelayedInitialUIUpdate()
     {
         yield return new WaitUntil(() => Room.RoomPlayers.All(p => p.isClient));
-        RpcRefreshLobbyUIForAll();
+        RpcRefreshLobbyUI();
     }
 
 
@@ -147,7 +147,8 @@ public class LobbyPlayer : NetworkBehaviour
 
     }
 
-    [ClientRpc]
+    // A local refresh, not a ClientRpc: the SyncVar hooks and OnStartClient call it on remote
+    // clients too, and only the server may send a ClientRpc.
     public void RpcRefreshLobbyUI()
     {
         UpdateDisplay();

@@ -105,6 +105,7 @@ public class NetworkManagerLobby : NetworkManager
             var player = conn.identity.GetComponent<LobbyPlayer>();
             RoomPlayers.Remove(player);
         }
+        base.OnServerDisconnect(conn);
     }
 
     public override void OnStopServer()

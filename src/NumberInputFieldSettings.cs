@@ -29,9 +29,12 @@ public class NumberInputFieldSettings : MonoBehaviour
     private int textLen = -1;
     public void OnInputChange()
     {
-        // Writes straight to PlayerPrefs on every change, not through the video page's pending
-        // changes.
-        settingsPage.SaveSettingInt(playerPrefsKey, int.Parse(parentInputField.text));
+        // Writes straight to PlayerPrefs on every change that reads as a whole number, not through
+        // the video page's pending changes; an empty field or a lone minus sign saves nothing.
+        if (int.TryParse(parentInputField.text, out int number))
+        {
+            settingsPage.SaveSettingInt(playerPrefsKey, number);
+        }
     }
 
 }

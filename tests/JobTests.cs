@@ -60,7 +60,9 @@ public class JobTests
         string prefs = Game.NewPrefs();
         using (Game first = new Game(prefs))
         {
-            first.Send("click Settings", "click Video", "choose Resolution 2", "choose DisplayMode 2", "toggle VSync", "type MaxFPS 144").End();
+            first.Send("click Settings", "click Video", "choose Resolution 2", "choose DisplayMode 2", "toggle VSync", "type MaxFPS 144", "type MaxFPS -");
+            Assert.DoesNotContain("Exception", first.Screen());
+            first.End();
         }
         using (Game second = new Game(prefs).Send("click Settings", "click Video"))
         {
@@ -181,6 +183,7 @@ public class JobTests
             guest.Close();
         }
         game.Until("connection 1 closed", "connection 2 closed", "connection 3 closed");
+        Assert.Single(Regex.Matches(game.Screen(), "^LobbyPlayer$", RegexOptions.Multiline));
         game.Send("click Start");
         Assert.Contains("Scene Assets/Scenes/GameScene.unity", game.Screen());
         Assert.True(Game.Refused(Game.Join(port)));

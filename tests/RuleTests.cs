@@ -16,7 +16,7 @@ public class RuleTests
     public void ATakenCharacterIsRefusedOnlyTheLeaderStartsAndEachPlayerIsSwapped()
     {
         NetworkManagerLobby room = new GameObject().AddComponent<NetworkManagerLobby>();
-        Scenes.Set(room, "lobbyPlayerPrefab", Scenes.LobbyPlayerPrefab.GetComponent<LobbyPlayer>(), "gamePlayerPrefab", Scenes.GamePlayerPrefab.GetComponent<GamePlayer>());
+        Scenes.Set(room, "menuScene", SceneManager.GetActiveScene().path, "lobbyPlayerPrefab", Scenes.LobbyPlayerPrefab.GetComponent<LobbyPlayer>(), "gamePlayerPrefab", Scenes.GamePlayerPrefab.GetComponent<GamePlayer>());
         room.OnServerAddPlayer(new NetworkConnectionToClient(0));
         room.OnServerAddPlayer(new NetworkConnectionToClient(1));
         LobbyPlayer leader = room.RoomPlayers[0];
@@ -61,6 +61,25 @@ public class RuleTests
         cards.DrawCards(6, jeff);
         Assert.Equal(4, jeff.Hand.Count);
         Assert.Empty(jeff.Draw);
+    }
+
+    [Fact]
+    public void AReloadedGameSceneDealsAgainAndTakesEachPlayOnce()
+    {
+        NetworkManagerLobby room = new GameObject().AddComponent<NetworkManagerLobby>();
+        GameObject player = Object.Instantiate(Scenes.GamePlayerPrefab);
+        player.GetComponent<GamePlayer>().SelectedCharacter = "commando";
+        NetworkServer.AddPlayerForConnection(new NetworkConnectionToClient(0), player);
+        SceneManager.AddScene(Scenes.GamePath, Scenes.GameScene);
+        SceneManager.LoadScene("GameScene");
+        Engine.Step();
+        SceneManager.LoadScene("GameScene");
+        Engine.Step();
+
+        GamePlayer gamePlayer = room.GamePlayers.Single();
+        Assert.Equal(5, gamePlayer.Hand.Count);
+        gamePlayer.PlayCard(gamePlayer.Hand.First(card => card.CardStats.APcost == 1));
+        Assert.Equal(2, gamePlayer.AP);
     }
 
     [Fact]

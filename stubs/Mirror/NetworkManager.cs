@@ -116,8 +116,15 @@ namespace Mirror
         {
         }
 
+        /// <summary>
+        /// The connection's player object goes with it.
+        /// </summary>
         public virtual void OnServerDisconnect(NetworkConnectionToClient conn)
         {
+            if (conn.identity)
+            {
+                NetworkServer.Destroy(conn.identity.gameObject);
+            }
         }
 
         public virtual void ServerChangeScene(string newSceneName) => SceneManager.LoadScene(newSceneName);

@@ -80,6 +80,10 @@ namespace UnityEngine
                 part.destroyed = true;
             }
             Refresh(go);
+            foreach (MonoBehaviour behaviour in Tree(go).SelectMany(part => part.components).OfType<MonoBehaviour>().Where(b => b.awoken))
+            {
+                Call(behaviour, "OnDestroy");
+            }
             if (go.transform.parent is null)
             {
                 roots.Remove(go);
