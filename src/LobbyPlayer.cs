@@ -94,7 +94,7 @@ public class LobbyPlayer : NetworkBehaviour
         // Refresh the UI for the joining player and notify others
         foreach (LobbyPlayer player in Room.RoomPlayers)
         {
-            player.RpcRefreshLobbyUI();
+            player.RefreshLobbyUI();
         }
 
         UpdateDisplay();
@@ -109,7 +109,7 @@ public class LobbyPlayer : NetworkBehaviour
     private IEnumerator DelayedInitialUIUpdate()
     {
         yield return new WaitUntil(() => Room.RoomPlayers.All(p => p.isClient));
-        RpcRefreshLobbyUI();
+        RefreshLobbyUI();
     }
 
 
@@ -149,21 +149,21 @@ public class LobbyPlayer : NetworkBehaviour
 
     // A local refresh, not a ClientRpc: the SyncVar hooks and OnStartClient call it on remote
     // clients too, and only the server may send a ClientRpc.
-    public void RpcRefreshLobbyUI()
+    public void RefreshLobbyUI()
     {
         UpdateDisplay();
         RefreshButtons();
     }
 
     private void OnDisplayNameChanged(string oldValue, string newValue) =>
-    RpcRefreshLobbyUI();
+    RefreshLobbyUI();
     
 
     private void OnReadyStatusChanged (bool oldValue, bool newValue) =>
-        RpcRefreshLobbyUI();
+        RefreshLobbyUI();
 
     private void OnSelectedCharacterChanged(string oldValue, string newValue) =>
-        RpcRefreshLobbyUI();
+        RefreshLobbyUI();
 
     private void UpdateDisplay()
     {
