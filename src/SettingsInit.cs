@@ -52,8 +52,7 @@ public class SettingsInit : MonoBehaviour
         if (PlayerPrefs.HasKey(SettingsKeys.vSyncKey))
         {
             print(SettingsKeys.vSyncKey + " found in PlayerPrefs with value " + PlayerPrefs.GetInt(SettingsKeys.vSyncKey));
-            // Reads the same key as SettingsKeys.vSyncKey, so the two must stay equal.
-            QualitySettings.vSyncCount = PlayerPrefs.GetInt("vSync");
+            QualitySettings.vSyncCount = PlayerPrefs.GetInt(SettingsKeys.vSyncKey);
         }
         else
         {
