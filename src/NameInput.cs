@@ -65,14 +65,13 @@ public class NameInput : MonoBehaviour
 
         // make sure str does not contain any of ; : / or \.
 
-        string stringToCheck = str;
         List<char> bannedChars = new List<char>();
         bannedChars.Add(';');
         bannedChars.Add(':');
         bannedChars.Add('/');
         bannedChars.Add('\\');
 
-        if (DoesStringContainChars(stringToCheck, bannedChars)) { return false; }
+        if (DoesStringContainChars(str, bannedChars)) { return false; }
         return true;
     }
 
