@@ -114,19 +114,19 @@ public class GamePlayer : NetworkBehaviour
             }
         }
 
-        int prop = 0;
+        int slotIndex = 0;
 
         // Assumes the hand holds no more cards than there are slots; an eighth card would go out
         // of range.
         foreach (Card card in Hand)
         {
             GameObject cardGameObject = Instantiate(cardDisplayPrefab);
-            cardGameObject.transform.SetParent(cardPositions[prop].transform);
+            cardGameObject.transform.SetParent(cardPositions[slotIndex].transform);
             cardGameObject.transform.localPosition = new Vector3(0, 0, 0);
             cardGameObject.transform.localScale = new Vector3(1, 1, 1);
 
             InsertStats(cardGameObject, card.CardStats);
-            prop++;
+            slotIndex++;
         }
     }
 
